@@ -113,8 +113,9 @@ namespace ETHotfix
 				}
 				else
                 {
-					// Redraws visible items only; the item count set at init is kept, so a reply
-					// with a different number of goals is not reflected in the count.
+					// Sets the new list's count before redrawing, so a reply with a different
+					// number of goals shows each of them.
+					LoopListView2.SetListItemCount(NewUserActivityDataList.Count);
 					LoopListView2.RefreshAllShownItem();
 				}
 

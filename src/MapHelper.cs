@@ -1,0 +1,7 @@
+namespace ETHotfix
+{
+	public static class MapHelper
+	{
+		public static int CurrentMapId;
+	}
+}
