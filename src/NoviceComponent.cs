@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace ETHotfix
 {
-	//新手引导：每一步的引导物体，到这一步才显示
+	//新手引导：每一步的引导物体
 	public class NoviceComponent
 	{
 		public static NoviceComponent Instance { get; } = new();
@@ -12,7 +12,6 @@ namespace ETHotfix
 
 		public void SetStepGameObjectAndAction(int step, GameObject go)
 		{
-			go.SetActive(false);
 			StepGameObjects[step] = go;
 		}
 
