@@ -167,7 +167,11 @@ namespace ETHotfix
 			DataListenerTools.AddListener<object>(DataListenerComponent.Instance.CustomDataListenerServer, Msg.C2C_UpdateNewUserActivityExp, (p) =>
 			{
 				// Adds locally reported experience without waiting for the server; the next server
-				// reply replaces this total.
+				// reply replaces this total, and before the first one there is none.
+				if (NewUserActivityData == null)
+				{
+					return;
+				}
 				long exp = (long)p;
 				NewUserActivityData.Exp += exp;
 				SetData();

@@ -132,6 +132,7 @@ public class WindowTests
 	public void BattleExpRaisesTheBar()
 	{
 		Start();
+		new Window_NewUserActivity("").Init();
 		Host.Run("exp 250");
 		Shown(W + "/ExpBar 0.5", W + "/ExpBar/Tips 50%");
 	}
