@@ -172,8 +172,7 @@ namespace ETHotfix
 				{
 					return;
 				}
-				long exp = (long)p;
-				NewUserActivityData.Exp += exp;
+				NewUserActivityData.Exp += (long)p;
 				SetData();
 			}, -1);
 
@@ -217,14 +216,14 @@ namespace ETHotfix
 				// ).
 				item.transform.Find("Description").GetComponent<Text>().text = "等级达到Lv" + nuad.Level.ToString() + 
 					" ( " + (nuad.CurrentValue >= nuad.Level ? nuad.Level : nuad.CurrentValue).ToString() + " / " + nuad.Level.ToString() + " )";
-				cmpValue = (int)nuad.Level;
+				cmpValue = nuad.Level;
 				item.transform.Find("LoginBg").gameObject.SetActive(false);
 			}
 			if (nuad.LoginDay > 0)
 			{
 				item.transform.Find("Description").GetComponent<Text>().text = "累积登陆" + nuad.LoginDay.ToString() + "天" + 
 					" ( " + (nuad.CurrentValue >= nuad.LoginDay ? nuad.LoginDay :nuad.CurrentValue).ToString() + " / " + nuad.LoginDay.ToString() + " )";
-				cmpValue = (int)nuad.LoginDay;
+				cmpValue = nuad.LoginDay;
 				item.transform.Find("LoginBg").gameObject.SetActive(true);
 			}
 			item.transform.Find("Title").GetComponent<Text>().text = nuad.RedPacket.ToString() + "元红包";
@@ -302,7 +301,7 @@ namespace ETHotfix
 
 			if(data != null)
             {
-				ExpBarSlider.value = (float)NewUserActivityData.Exp / (float)data.Exp;
+				ExpBarSlider.value = (float)NewUserActivityData.Exp / data.Exp;
 				// Integer percent, e.g. 250 of 1000 gives 25%; a target Exp of zero would throw
 				// here.
 				ExpPercentText.text = (NewUserActivityData.Exp * 100 / data.Exp).ToString() + "%";
