@@ -94,7 +94,7 @@ namespace ETHotfix
 			// The request is disposed before its text is used; the text was already copied into
 			// NoticeMessage.
 			webRequest.Dispose();
-			UpdateNotice.transform.Find("Viewport/Text").GetComponent<Text>().text = NoticeMessage;
+			UpdateNotice.Find("Viewport/Text").GetComponent<Text>().text = NoticeMessage;
 		}
 		#endregion
 
